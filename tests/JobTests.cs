@@ -20,16 +20,21 @@ public class JobTests {
         return enemies.Select(e => e.enemyLevel).OrderBy(level => level).ToArray();
     }
 
-    // Devolves every enemy and walks the player onto each; returns the levels of what comes next.
-    static float[] Wave() {
-        Enemy[] wave = enemies;
-        foreach (Enemy enemy in wave) {
+    // Devolves every enemy and puts the player onto each in turn, as if he walked there.
+    static void PickUpAll() {
+        Enemy[] all = enemies;
+        foreach (Enemy enemy in all) {
             enemy.SetEnemyLevel(0);
         }
-        foreach (Enemy enemy in wave.Where(e => e)) {
+        foreach (Enemy enemy in all.Where(e => e)) {
             player.transform.position = enemy.transform.position;
             Play("wait 0.02");
         }
+    }
+
+    // Clears a wave; returns the levels of the next, each placed more than 6 units from the player.
+    static float[] Wave() {
+        PickUpAll();
         Assert.All(enemies, e => Assert.True(Vector2.Distance(e.transform.position, player.transform.position) > 6));
         return Levels();
     }
@@ -191,13 +196,7 @@ public class JobTests {
         Enemy[] pen = enemies.Where(e => e.enemyLevel == 1).ToArray();
         Assert.Equal(new[] { 0, 1, 4, 6 }, pen.Select(e => Array.IndexOf(level1.penWaypoints, e.startWp)));
         Assert.Equal(new Vector3(5, 2), Object.FindObjectsOfType<BoxCollider2D>().Single(c => c.gameObject.tag == "Ammo").transform.position);
-        foreach (Enemy enemy in pen) {
-            enemy.SetEnemyLevel(0);
-        }
-        foreach (Enemy enemy in pen.Where(e => e)) {
-            player.transform.position = enemy.transform.position;
-            Play("wait 0.02");
-        }
+        PickUpAll();
         Assert.StartsWith("\"Haha, hah", text);
 
         Play("next");
