@@ -105,13 +105,14 @@ namespace UnityEngine {
         // Sends OnCollisionEnter2D to both objects once, when two colliders begin to overlap and either has a Rigidbody2D.
         private static void Collide() {
             Collider2D[] colliders = Object.FindObjectsOfType<Collider2D>();
+            Bounds[] boxes = colliders.Select(c => c.bounds).ToArray();
             for (int i = 0; i < colliders.Length; i++) {
                 for (int j = i + 1; j < colliders.Length; j++) {
                     Collider2D a = colliders[i], b = colliders[j];
                     if (a.gameObject == b.gameObject || (!a.GetComponent<Rigidbody2D>() && !b.GetComponent<Rigidbody2D>())) {
                         continue;
                     }
-                    if (!a.bounds.Intersects(b.bounds)) {
+                    if (!boxes[i].Intersects(boxes[j])) {
                         touching.Remove((a, b));
                     } else if (a && b && touching.Add((a, b))) {
                         a.gameObject.SendMessage("OnCollisionEnter2D", new Collision2D { gameObject = b.gameObject });
