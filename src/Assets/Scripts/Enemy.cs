@@ -44,7 +44,7 @@ public class Enemy : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-        if ((Vector2.Distance((Vector2)transform.position, endWp.position) < moveSpeed) && (endWp.connected.Length > 0)) {
+        if ((Vector2.Distance(transform.position, endWp.position) < moveSpeed) && (endWp.connected.Length > 0)) {
             lastWp = startWp;
             startWp = endWp;
             endWp = ChooseNewWaypoint(startWp);
