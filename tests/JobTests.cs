@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-// One test a job of JOBS.md, played through the example's scenes with its commands.
+// One test a job of the game, played through the example's scenes with its commands.
 public class JobTests {
     static Player player => Object.FindObjectOfType<Player>();
     static Enemy[] enemies => Object.FindObjectsOfType<Enemy>();
@@ -40,7 +40,7 @@ public class JobTests {
     }
 
     [Fact]
-    public void J1_StartLoadsLevel1AndItsIntro() {
+    public void StartLoadsLevel1AndItsIntro() {
         Program.Load("StartScreen");
         Play("start");
         Assert.NotNull(Object.FindObjectOfType<Level1>());
@@ -48,7 +48,7 @@ public class JobTests {
     }
 
     [Fact]
-    public void J2_NextOnTheLastLineHidesTheBoxAndRunsTheNextEvent() {
+    public void NextOnTheLastLineHidesTheBoxAndRunsTheNextEvent() {
         Program.Load("Level1");
         Assert.Equal(Program.ui.dialogueColour, Program.ui.textObj.color);
         Play("next");
@@ -57,7 +57,7 @@ public class JobTests {
     }
 
     [Fact]
-    public void J3_ArrowKeysMoveThePlayerOnlyWhileEnabledAndTurnHim() {
+    public void ArrowKeysMoveThePlayerOnlyWhileEnabledAndTurnHim() {
         Program.Load("Level2");
         Play("move 1 0 0.2");
         Assert.Equal(0, player.transform.position.x);
@@ -74,7 +74,7 @@ public class JobTests {
     }
 
     [Fact]
-    public void J4_ChargingAndAmmoRaiseTheGunBelowFiveAndShowTheAimedRay() {
+    public void ChargingAndAmmoRaiseTheGunBelowFiveAndShowTheAimedRay() {
         Program.Load("Level2");
         Play("next");
         Input.mouseHeld[1] = true;
@@ -103,7 +103,7 @@ public class JobTests {
     }
 
     [Fact]
-    public void J5_FiringDevolvesTheEnemiesInTheRayForASecond() {
+    public void FiringDevolvesTheEnemiesInTheRayForASecond() {
         Program.Load("Level2");
         Play("next", "charge 0.64");
         Enemy target = enemies[0];
@@ -121,7 +121,7 @@ public class JobTests {
     }
 
     [Fact]
-    public void J6_AnEnemyWalksFromItsWaypointTowardAJoinedOneFacingItsWay() {
+    public void AnEnemyWalksFromItsWaypointTowardAJoinedOneFacingItsWay() {
         Program.Load("Level2");
         Play("next", "wait 1");
         Enemy enemy = enemies[0]; // from waypoint 0 at (-12, -3), joined to (-9, -3) and (-12, 0)
@@ -132,7 +132,7 @@ public class JobTests {
     }
 
     [Fact]
-    public void J7_TouchingAWormPicksItUpAndTouchingAnyOtherEndsTheGame() {
+    public void TouchingAWormPicksItUpAndTouchingAnyOtherEndsTheGame() {
         Program.Load("Level2");
         Play("next");
         Enemy worm = enemies[0];
@@ -152,7 +152,7 @@ public class JobTests {
     }
 
     [Fact]
-    public void J8_RetryLoadsTheLevelAgainFromItsStart() {
+    public void RetryLoadsTheLevelAgainFromItsStart() {
         Program.Load("Level1");
         Play("next", "wait 1", "next", "move 0 1 1"); // into Gary
         Assert.True(Program.ui.gameOverCanvas.gameObject.activeSelf);
@@ -163,7 +163,7 @@ public class JobTests {
     }
 
     [Fact]
-    public void J9_Level1PlaysItsStoryFromPenToOfficeAndBackToTheDoorOfLevel2() {
+    public void Level1PlaysItsStoryFromPenToOfficeAndBackToTheDoorOfLevel2() {
         Program.Load("Level1");
         Level1 level1 = Object.FindObjectOfType<Level1>();
         Play("next");
@@ -206,7 +206,7 @@ public class JobTests {
     }
 
     [Fact]
-    public void J10_Level2SendsItsWavesEachWhenTheLastIsCleared() {
+    public void Level2SendsItsWavesEachWhenTheLastIsCleared() {
         Program.Load("Level2");
         Assert.StartsWith("\"Christ", text);
         Play("next");
@@ -228,7 +228,7 @@ public class JobTests {
     }
 
     [Fact]
-    public void J11_EscapeQuits() {
+    public void EscapeQuits() {
         Program.Load("Level1");
         Play("quit");
         Assert.True(Application.hasQuit);
